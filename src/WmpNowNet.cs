@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Messaging;
+
+namespace ZalveRo
+{
+	/// <summary>
+	/// COM-visible add-in class. AutoDispatch exposes members only through late-bound IDispatch, so
+	/// callers must bind by name.
+	/// </summary>
+	[ProgId("WMP.NET.Plugins")]
+	[Guid("787161E4-6ADC-4dc6-82BA-3403314E6B16")]
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	public class WmpNowNet
+	{	string descr = ".Net Plugins for WMP";
+		string lastName = "Test WmpNow";
+		string QueuePath = @".\Private$\WmpNow";
+		string MsgSubdir = "Msg";
+		/// <summary>
+		/// Stays null unless assigned elsewhere; the casts to IWMPCore3 in the item-change handler
+		/// need it set.
+		/// </summary>
+		Microsoft.MediaPlayer.Interop.WMPCore core = null;
+		System.Messaging.MessageQueue mq = null;
+
+		public WmpNowNet()
+		{   
+		}
+
+		public object Core
+		{
+			get { return core; }
+		}
+
+		public string Description
+		{
+			get { return descr; }
+		}
+
+		public string NowPlaying
+		{
+			get { return lastName; }
+		}
+
+		/// <summary>
+		/// Sends a start message and then closes the queue handle; a later Send reopens it on
+		/// demand.
+		/// </summary>
+		private void InitMessaging()
+		{   InitMq();
+			if (mq!=null)
+			{	string msg = String.Format("Start WMP at {0}", DateTime.Now);
+				mq.Send(msg, msg); mq.Close();
+			}
+		}
+
+		private void InitMq()
+		{
+			try
+			{	MessageQueue.Exists(QueuePath);
+				if (MessageQueue.Exists(QueuePath))
+				{	MessageQueue.EnableConnectionCache = true;
+					mq = new MessageQueue(QueuePath);
+					// Purge deletes every message already waiting, so on each init the queue holds
+					// only this session's messages.
+					mq.Purge();
+					mq.UseJournalQueue = false ; 
+					mq.MaximumQueueSize = 10000;
+				}
+				else
+				{	mq = null;
+				}
+			}
+			catch
+			{	mq = null;
+			}
+		}
+
+		/// <summary>
+		/// pdispMedia must implement IWMPMedia or the cast throws before anything is sent or saved.
+		/// </summary>
+		private void Wmp_CurrentItemChange(object pdispMedia)
+		{	ZalveRo.MediaInfo mf = new ZalveRo.MediaInfo();
+			Microsoft.MediaPlayer.Interop.IWMPMedia md3 = (Microsoft.MediaPlayer.Interop.IWMPMedia) pdispMedia;
+			
+			lastName = mf.Name = md3.name;
+			mf.MediaType  = md3.getItemInfo("MediaType").ToLower();
+			mf.PlayerVersion  = ""+((Microsoft.MediaPlayer.Interop.IWMPCore3) core).versionInfo;
+			mf.PlayerStatus   = ""+((Microsoft.MediaPlayer.Interop.IWMPCore3) core).status;
+			// Without this, an item with no media type would name its fallback file ".wmpnow" and
+			// carry an empty label.
+			if (mf.MediaType==""||mf.MediaType==null)
+			{	mf.MediaType = "NowPlaying";
+			}
+			if (mf.MediaType=="audio")
+			{	mf.Artist  = md3.getItemInfo("Artist");
+				mf.Album   = md3.getItemInfo("Album");
+				mf.TrackNumber  = md3.getItemInfo("WM/TrackNumber");
+				mf.Genre   = md3.getItemInfo("Genre");
+
+				mf.Duration    = md3.durationString;
+
+				mf.Bitrate = md3.getItemInfo("Bitrate");
+				mf.FileSize= md3.getItemInfo("FileSize");
+				mf.SourceUrl= md3.sourceURL;
+				mf.FileType= md3.getItemInfo("FileType");
+			}
+			
+			if (mq!=null)
+			{	try
+				{	System.Messaging.Message msg = new System.Messaging.Message(mf);
+					// Unread messages expire after 24 hours.
+					msg.TimeToBeReceived = new TimeSpan(24,0,0);
+					msg.Label = mf.MediaType;
+					mq.Send(msg);
+					mq.Close();
+				} 
+				catch (Exception x)
+				{	mq.Send(x.ToString(),"Error");
+				}
+			}
+			else
+			{	string msgName = Path.Combine(Path.Combine(new FileInfo(GetType().Module.FullyQualifiedName).DirectoryName, MsgSubdir),mf.MediaType+".wmpnow");
+				mf.SaveTo(msgName);
+			}
+		}
+	} // WmpNowNet
+}
