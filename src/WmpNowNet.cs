@@ -18,14 +18,15 @@ namespace ZalveRo
 		string QueuePath = @".\Private$\WmpNow";
 		string MsgSubdir = "Msg";
 		/// <summary>
-		/// Stays null unless assigned elsewhere; the casts to IWMPCore3 in the item-change handler
-		/// need it set.
+		/// Made by the constructor; the casts to IWMPCore3 in the item-change handler need it set.
 		/// </summary>
 		Microsoft.MediaPlayer.Interop.WMPCore core = null;
 		System.Messaging.MessageQueue mq = null;
 
 		public WmpNowNet()
-		{   
+		{   core = new Microsoft.MediaPlayer.Interop.WMPCore();
+			core.CurrentItemChange += Wmp_CurrentItemChange;
+			InitMessaging();
 		}
 
 		public object Core
