@@ -118,7 +118,8 @@ namespace ZalveRo
 					mq.Close();
 				} 
 				catch (Exception x)
-				{	mq.Send(x.ToString(),"Error");
+				{	// The queue that just failed may fail again; that must not escape into the player.
+					try { mq.Send(x.ToString(),"Error"); } catch { }
 				}
 			}
 			else

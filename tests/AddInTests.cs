@@ -47,6 +47,9 @@ namespace ZalveRo
 			Assert.Equal("audio", (string)sent.Attribute("label"));
 			Assert.True(DateTime.Parse((string)sent.Attribute("receiveBy")) > DateTime.Now.AddHours(23));
 			Assert.Equal("Ann", sent.Element("media").Element("Artist").Value);
+			// A queue that fails on sending must not throw into the player.
+			Directory.Delete(queue, true);
+			Play(addIn, "/music/next.mp3");
 		}
 
 		[Fact]
