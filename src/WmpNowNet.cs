@@ -59,8 +59,7 @@ namespace ZalveRo
 		private void InitMq()
 		{
 			try
-			{	MessageQueue.Exists(QueuePath);
-				if (MessageQueue.Exists(QueuePath))
+			{	if (MessageQueue.Exists(QueuePath))
 				{	MessageQueue.EnableConnectionCache = true;
 					mq = new MessageQueue(QueuePath);
 					// Purge deletes every message already waiting, so on each init the queue holds
