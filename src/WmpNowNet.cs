@@ -82,10 +82,10 @@ namespace ZalveRo
 		/// </summary>
 		private void Wmp_CurrentItemChange(object pdispMedia)
 		{	ZalveRo.MediaInfo mf = new ZalveRo.MediaInfo();
-			Microsoft.MediaPlayer.Interop.IWMPMedia md3 = (Microsoft.MediaPlayer.Interop.IWMPMedia) pdispMedia;
+			Microsoft.MediaPlayer.Interop.IWMPMedia media = (Microsoft.MediaPlayer.Interop.IWMPMedia) pdispMedia;
 			
-			lastName = mf.Name = md3.name;
-			mf.MediaType  = md3.getItemInfo("MediaType").ToLower();
+			lastName = mf.Name = media.name;
+			mf.MediaType  = media.getItemInfo("MediaType").ToLower();
 			mf.PlayerVersion  = ""+((Microsoft.MediaPlayer.Interop.IWMPCore3) core).versionInfo;
 			mf.PlayerStatus   = ""+((Microsoft.MediaPlayer.Interop.IWMPCore3) core).status;
 			// Without this, an item with no media type would name its fallback file ".wmpnow" and
@@ -94,17 +94,17 @@ namespace ZalveRo
 			{	mf.MediaType = "NowPlaying";
 			}
 			if (mf.MediaType=="audio")
-			{	mf.Artist  = md3.getItemInfo("Artist");
-				mf.Album   = md3.getItemInfo("Album");
-				mf.TrackNumber  = md3.getItemInfo("WM/TrackNumber");
-				mf.Genre   = md3.getItemInfo("Genre");
+			{	mf.Artist  = media.getItemInfo("Artist");
+				mf.Album   = media.getItemInfo("Album");
+				mf.TrackNumber  = media.getItemInfo("WM/TrackNumber");
+				mf.Genre   = media.getItemInfo("Genre");
 
-				mf.Duration    = md3.durationString;
+				mf.Duration    = media.durationString;
 
-				mf.Bitrate = md3.getItemInfo("Bitrate");
-				mf.FileSize= md3.getItemInfo("FileSize");
-				mf.SourceUrl= md3.sourceURL;
-				mf.FileType= md3.getItemInfo("FileType");
+				mf.Bitrate = media.getItemInfo("Bitrate");
+				mf.FileSize= media.getItemInfo("FileSize");
+				mf.SourceUrl= media.sourceURL;
+				mf.FileType= media.getItemInfo("FileType");
 			}
 			
 			if (mq!=null)
